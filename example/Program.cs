@@ -14,22 +14,37 @@ public static class Program
 
     public static void Main()
     {
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        Engine.Reported += Console.WriteLine;
-        Scenes.Start();
-        Run(Frame);
+        Begin();
         Console.WriteLine("commands: hold <Horizontal|Vertical> <value>, press <C|F|Space|Escape>, run <seconds>, spawn <x> <z> <level> [typeBias], hud, look, quit");
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            try
-            {
-                Do(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
-            }
-            catch (Exception e) when (e is FormatException || e is OverflowException)
-            {
-                Console.WriteLine("error: " + e.Message);
-            }
+            Do(line);
+        }
+    }
+
+    /// <summary>Loads the first scene and shows its first frame.</summary>
+    public static void Begin()
+    {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Engine.Reported -= Console.WriteLine;
+        Engine.Reported += Console.WriteLine;
+        seenFloaters.Clear();
+        panelShown.Clear();
+        Scenes.Start();
+        Run(Frame);
+    }
+
+    /// <summary>Carries out one command line; a bad one prints a short error.</summary>
+    public static void Do(string line)
+    {
+        try
+        {
+            Do(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        }
+        catch (Exception e) when (e is FormatException || e is OverflowException)
+        {
+            Console.WriteLine("error: " + e.Message);
         }
     }
 

@@ -92,14 +92,14 @@ public static class Scenes
         var hit = gameManager.hitParticles;
         gameManager.skills = new[]
         {
-            MissileSkill("Spark", 20, -1, 3, hit),
-            MissileSkill("WarBolt", 30, 0, 3, hit),
-            MissileSkill("Comet", 40, -1, 4, hit),
-            AreaSkill("DeathField", 30, 12, 5, hit),
-            AreaSkill("Eruption", 30, 6, 5, hit),
+            MissileSkill("Spark", 60, -1, 3, hit),
+            MissileSkill("WarBolt", 80, 0, 3, hit),
+            MissileSkill("Comet", 100, -1, 4, hit),
+            AreaSkill("DeathField", 80, 12, 5, hit),
+            AreaSkill("Eruption", 80, 6, 5, hit),
             DashSkill("Dash", 4),
             HealSkill("Mend", 30, 6),
-            MissileSkill("Wave", 30, 7, 3, hit),
+            MissileSkill("Wave", 80, 7, 3, hit),
         };
 
         var hudObject = Make("HUD", Vector3.zero);
