@@ -148,7 +148,7 @@ public static class Program
         }
         foreach (var script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
-            if (script is ArmorManager || script is GoldBarManager || script is HealthReplenishManager || script is ManaReplenishManager)
+            if (script is ArmorManager || script is GoldBarManager || script is HealthReplenishManager || script is ManaReplenishManager || script is SpeedUpManager)
             {
                 Console.WriteLine($"pickup {script.name} at {script.transform.position}");
             }

@@ -85,9 +85,11 @@ public static class Scenes
         mana.AddComponent<ManaReplenishManager>();
         var armour = Drop("Armour");
         armour.AddComponent<ArmorManager>().toughness = 5;
+        var speedUp = Drop("SpeedUp");
+        speedUp.AddComponent<SpeedUpManager>();
         var goldBar = Drop("GoldBar");
         goldBar.AddComponent<GoldBarManager>();
-        gameManager.drops = new[] { health, mana, armour, health, health, goldBar };
+        gameManager.drops = new[] { health, mana, armour, speedUp, health, goldBar };
 
         var hit = gameManager.hitParticles;
         gameManager.skills = new[]

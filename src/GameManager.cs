@@ -170,12 +170,12 @@ public class GameManager : MonoBehaviour
 						_defeated [id] = 1;
 		}
 		
-		public void UpdateCaptured (uint id, int skillId, Material capturedMaterial, int type)
+		public void UpdateCaptured (uint id, int skillId, Material capturedMaterial, int type, string capturedName)
 		{
 				UpdateDefeated (id);
 				player.Capture (skillId, capturedMaterial, type);
 
-				CreateFloater (player.transform.position + new Vector3 (Random.Range (-0.5f, 0.5f), 0.5f, Random.Range (-0.5f, 0.5f)), "Captured " + name, captureColor, 24);
+				CreateFloater (player.transform.position + new Vector3 (Random.Range (-0.5f, 0.5f), 0.5f, Random.Range (-0.5f, 0.5f)), "Captured " + capturedName, captureColor, 24);
 		}
 
 		public float LaunchSkillAt (int skillId, Vector3 launchFrom, Vector3 launchTo, int projectileLayer, int level, Rigidbody user)

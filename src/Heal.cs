@@ -20,8 +20,8 @@ public class Heal : MonoBehaviour {
 						otherIdentimon.currentHp += (skill.power * otherIdentimon.hp) / 150;
 						if (otherIdentimon.currentHp > otherIdentimon.hp) {
 								otherIdentimon.currentHp = otherIdentimon.hp;
-								otherIdentimon.UpdateHp ();
 						}
+						otherIdentimon.UpdateHp ();
 				}
 
 				Destroy (this.gameObject, 3f);

@@ -622,7 +622,7 @@ public class Identimon : MonoBehaviour
     {
         isDead = true;
         gameManager.AwardKillXp(level);
-        gameManager.UpdateCaptured(hashAsNum, skillId, material, type);
+        gameManager.UpdateCaptured(hashAsNum, skillId, material, type, identimonName);
 
         var fx = Instantiate(gameManager.captureParticles, transform.position, Quaternion.identity);
         Destroy(fx.gameObject, 2);
