@@ -57,7 +57,7 @@ public static class Program
             case "hold" when words.Length == 3 && (words[1] == "Horizontal" || words[1] == "Vertical"):
                 Engine.SetAxis(words[1], Mathf.Clamp(float.Parse(words[2]), -1f, 1f));
                 return;
-            case "press" when words.Length == 2 && words[1] != "None" && Enum.GetNames<KeyCode>().Contains(words[1]):
+            case "press" when words.Length == 2 && Enum.GetNames<KeyCode>().Contains(words[1]):
                 Engine.PressKey(Enum.Parse<KeyCode>(words[1]));
                 Run(Frame);
                 return;

@@ -199,9 +199,9 @@ public static class Scenes
         return panel;
     }
 
-    static Skill NewSkill(string name, int power, int type, float cooldown)
+    static Skill NewSkill(GameObject go, int power, int type, float cooldown)
     {
-        var skill = Make(name, Vector3.zero).AddComponent<Skill>();
+        var skill = go.AddComponent<Skill>();
         skill.power = power;
         skill.type = type;
         skill.cooldown = cooldown;
@@ -210,10 +210,7 @@ public static class Scenes
 
     static Skill MissileSkill(string name, int power, int type, float cooldown, GameObject hitEffect)
     {
-        var skill = NewSkill(name, power, type, cooldown);
-        var box = skill.gameObject.AddComponent<BoxCollider>();
-        box.size = new Vector3(0.5f, 0.5f, 0.5f);
-        box.isTrigger = true;
+        var skill = NewSkill(Box(name, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f), 0, isTrigger: true), power, type, cooldown);
         var missile = skill.gameObject.AddComponent<Missile>();
         missile.skill = skill;
         missile.hitEffect = hitEffect;
@@ -223,10 +220,7 @@ public static class Scenes
 
     static Skill AreaSkill(string name, int power, int type, float cooldown, GameObject hitEffect)
     {
-        var skill = NewSkill(name, power, type, cooldown);
-        var box = skill.gameObject.AddComponent<BoxCollider>();
-        box.size = new Vector3(6, 2, 6);
-        box.isTrigger = true;
+        var skill = NewSkill(Box(name, Vector3.zero, new Vector3(6, 2, 6), 0, isTrigger: true), power, type, cooldown);
         var area = skill.gameObject.AddComponent<AreaOfEffect>();
         area.skill = skill;
         area.hitEffect = hitEffect;
@@ -235,14 +229,14 @@ public static class Scenes
 
     static Skill DashSkill(string name, float cooldown)
     {
-        var skill = NewSkill(name, 0, -1, cooldown);
+        var skill = NewSkill(Make(name, Vector3.zero), 0, -1, cooldown);
         skill.gameObject.AddComponent<Dash>().skill = skill;
         return Prefab(skill);
     }
 
     static Skill HealSkill(string name, int power, float cooldown)
     {
-        var skill = NewSkill(name, power, 13, cooldown);
+        var skill = NewSkill(Make(name, Vector3.zero), power, 13, cooldown);
         skill.gameObject.AddComponent<Heal>().skill = skill;
         return Prefab(skill);
     }

@@ -103,14 +103,15 @@ public class Jobs
     {
         Play.Start();
         var player = Play.Player;
+        // As if a Peace creature had been captured: its skill is the Spark missile.
         player.skillId = 0;
         var creature = Play.Spawn("0 4 1 2");
-        var printed = Play.Type("press F");
+        Play.Type("press F");
         Assert.Single(Object.FindObjectsOfType<Missile>());
         Assert.Equal(4, player.currentMp);
         Assert.Contains("Skill ready in 3", Play.Type("hud"));
 
-        printed = Play.Type("run 0.5");
+        Play.Type("run 0.5");
         Assert.True(creature.currentHp < creature.hp);
         Assert.Empty(Object.FindObjectsOfType<Missile>());
     }

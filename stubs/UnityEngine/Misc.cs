@@ -13,7 +13,7 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get; internal set; }
     }
 
-    public enum KeyCode { None, C, F, Space, Escape }
+    public enum KeyCode { C, F, Space, Escape }
 
     public static class Input
     {
@@ -36,15 +36,9 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public readonly int width, height;
         Color32[] pixels;
 
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-            pixels = new Color32[width * height];
-        }
+        public Texture2D(int width, int height) => pixels = new Color32[width * height];
 
         public void SetPixels32(Color32[] colors) => pixels = (Color32[])colors.Clone();
         public Color32[] GetPixels32() => (Color32[])pixels.Clone();

@@ -54,7 +54,7 @@ namespace UnityEngine
         internal bool inScene;
         public int layer;
 
-        public GameObject(string name = "GameObject")
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform { gameObject = this };

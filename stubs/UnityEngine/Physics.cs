@@ -4,23 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Acceleration, VelocityChange }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1f;
         public float drag;
         public bool useGravity = true;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            float dt = Time.fixedDeltaTime;
-            velocity += mode == ForceMode.Acceleration ? force * dt
-                : mode == ForceMode.VelocityChange ? force
-                : mode == ForceMode.Impulse ? force / mass
-                : force * dt / mass;
-        }
+        /// <summary>Acceleration adds force times the fixed step; VelocityChange adds it whole.</summary>
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
     }
 
     public struct Bounds
@@ -35,12 +28,12 @@ namespace UnityEngine
             min.z <= other.max.z + 1e-4f && max.z >= other.min.z - 1e-4f;
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool isTrigger;
 
         public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
-        public virtual Bounds bounds => new Bounds { min = transform.position, max = transform.position };
+        public abstract Bounds bounds { get; }
     }
 
     /// <summary>Axis-aligned: the object's rotation and scale do not turn or stretch the box.</summary>
