@@ -38,9 +38,6 @@ namespace UnityEngine
         /// <summary>Forgets every scene object, time, input and physics setting, then loads the scene.</summary>
         public static void Begin(string sceneName)
         {
-            objects.Clear();
-            toStart.Clear();
-            destroys.Clear();
             Time.timeScale = 1f;
             Input.axes.Clear();
             Input.down.Clear();

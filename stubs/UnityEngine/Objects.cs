@@ -31,21 +31,7 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var found = new List<T>();
-            foreach (var go in Engine.Live())
-            {
-                foreach (var c in go.components)
-                {
-                    if (c is T t && !c.destroyed)
-                    {
-                        found.Add(t);
-                    }
-                }
-            }
-            return found.ToArray();
-        }
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Live<T>().ToArray();
     }
 
     public class GameObject : Object
