@@ -32,7 +32,7 @@ public class Popper : MonoBehaviour
     {
         if (isInRange)
         {
-            if (poppedObject.localScale.sqrMagnitude < 1)
+            if (poppedObject.localScale.sqrMagnitude < Vector3.one.sqrMagnitude)
             {
                 poppedObject.localScale = Vector3.Lerp(poppedObject.localScale, Vector3.one, Time.deltaTime * 5);
             }

@@ -286,6 +286,7 @@ public class Jobs
         var sign = Object.FindObjectOfType<Popper>().poppedObject;
         Play.Type("hold Horizontal 1", "run 0.5", "hold Horizontal 0", "hold Vertical 0.3", "run 3.5", "hold Vertical 0", "run 1");
         Assert.True(sign.localScale.x > 0.5f);
+        Assert.True(sign.localScale.x > 0.95f);
         Play.Type("hold Vertical 1", "run 1.5", "hold Vertical 0", "run 2");
         Assert.True(sign.localScale.x < 0.1f);
 
