@@ -27,7 +27,7 @@ public class AreaOfEffect : MonoBehaviour {
 						int attackAmount = GameManager.CalculateDamage (skill.level, skill.power, skill.type, otherPlayerManager.toughness, otherPlayerManager.type, 1f, out typeScale);
 						otherPlayerManager.CrunchDamage (attackAmount, typeScale);
 
-						GameObject goHit = Instantiate (hitEffect, transform.position, transform.rotation) as GameObject;
+						GameObject goHit = Instantiate (hitEffect, transform.position, transform.rotation);
 						Destroy (goHit.gameObject, 2f);
 				}
 
@@ -39,7 +39,7 @@ public class AreaOfEffect : MonoBehaviour {
 						int attackAmount = GameManager.CalculateDamage (skill.level, skill.power, skill.type, otherIdentimon.toughness, otherIdentimon.type, 1f, out typeScale);
 						otherIdentimon.CrunchDamage (attackAmount, typeScale);
 
-						GameObject goHit = Instantiate (hitEffect, other.transform.position, other.transform.rotation) as GameObject;
+						GameObject goHit = Instantiate (hitEffect, other.transform.position, other.transform.rotation);
 						Destroy (goHit.gameObject, 2f);
 				}
 		}

@@ -51,7 +51,7 @@ public class ArmorManager : MonoBehaviour {
 						Destroy (collider);
 						gameObject.transform.SetParent (other.gameObject.transform);
 
-						GameObject gPowerupParticles = Instantiate (gameManager.powerupParticles, transform.position, Quaternion.identity) as GameObject;
+						GameObject gPowerupParticles = Instantiate (gameManager.powerupParticles, transform.position, Quaternion.identity);
 						Destroy (gPowerupParticles.gameObject, 2f);
 						// Removes only this script; the armour model stays attached and stops
 						// spinning.

@@ -190,7 +190,7 @@ public class GameManager : MonoBehaviour
 		/// </summary>
 		public float LaunchSkillAt (int skillId, Vector3 launchFrom, Quaternion rotation, int projectileLayer, int level, Rigidbody user)
 		{
-				Skill skill = Instantiate (skills [skillId], launchFrom, rotation) as Skill;
+				Skill skill = Instantiate (skills [skillId], launchFrom, rotation);
 				skill.level = level;
 				skill.gameObject.layer = projectileLayer;
 				skill.userRigidbody = user;

@@ -38,7 +38,7 @@ public class HealthReplenishManager : MonoBehaviour {
 								otherPlayerManager.currentHp = otherPlayerManager.hp;
 						}
 
-						GameObject gPowerupParticles = Instantiate (gameManager.hpUpParticles, transform.position, Quaternion.identity) as GameObject;
+						GameObject gPowerupParticles = Instantiate (gameManager.hpUpParticles, transform.position, Quaternion.identity);
 						Destroy (gPowerupParticles.gameObject, 2f);
 						Destroy (this.gameObject);
 				}
