@@ -14,10 +14,8 @@ public class CameraFollow : MonoBehaviour {
 				Vector3 targetPos = toFollow.transform.position + Quaternion.Euler (0f, toFollow.heading, 0f) * new Vector3 (0f, 1f, -3f);
 				// In FixedUpdate, Time.deltaTime is the fixed step, so with 0.02 each step closes
 				// 6% of the gap.
-				Vector3 pos = Vector3.Slerp (transform.position, targetPos, Time.deltaTime * 3f);
-				transform.position = pos;
+				transform.position = Vector3.Slerp (transform.position, targetPos, Time.deltaTime * 3f);
 				Quaternion look = Quaternion.LookRotation (toFollow.transform.position - transform.position, Vector3.up);
-				Quaternion play = Quaternion.Slerp (transform.rotation, look, Time.deltaTime * 3f);
-				transform.rotation = play;
+				transform.rotation = Quaternion.Slerp (transform.rotation, look, Time.deltaTime * 3f);
 		}
 }

@@ -43,8 +43,7 @@ public static class FloatExtensions
 		public static float GetAngleDifference (this float value, float other)
 		{
 				// Result lies in [-180, 180); e.g. 170 and -170 give -20.
-				float resultAngle = (NormalizeAngle (NormalizeAngle (value) - NormalizeAngle (other)) + 180) % 360 - 180;
-				return resultAngle;
+				return (NormalizeAngle (NormalizeAngle (value) - NormalizeAngle (other)) + 180) % 360 - 180;
 		}
 
 		public static float NormalizeAngle (this float value)
@@ -57,8 +56,7 @@ public static class FloatExtensions
 		{
 				// Oscillates between min and max, frequency cycles per unit of t; t = 0 gives the
 				// midpoint.
-				float result = (Mathf.Sin (frequency * t * Mathf.PI * 2) + 1f) * 0.5f * (max - min) + min;
-				return result;
+				return (Mathf.Sin (frequency * t * Mathf.PI * 2) + 1f) * 0.5f * (max - min) + min;
 		}
 
 		public static float ClampAngle (float angle, float min, float max)

@@ -20,8 +20,7 @@ public class Floater : MonoBehaviour {
 		// Update is called once per frame
 		void Update () {
 				// Rises 1 unit per second and is removed after 3 seconds.
-				Vector3 pos = transform.position + Vector3.up * Time.deltaTime;
-				transform.position = pos;
+				transform.position += Vector3.up * Time.deltaTime;
 				timer += Time.deltaTime;
 				
 				if (timer > 3f) {

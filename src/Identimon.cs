@@ -117,7 +117,7 @@ public class Identimon : MonoBehaviour
             skillId = 4;
         }
 
-        if ((type == 4 || type == 14))
+        if (type == 4 || type == 14)
         {
             skillId = 5;
         }
@@ -209,10 +209,8 @@ public class Identimon : MonoBehaviour
             // player. Between 5 and 20 units nothing pushes, and beyond 20 units aggro drops.
             if (pDir.sqrMagnitude < 25)
             {
-                var heading = player.heading;
-
                 var rot = 250 * Time.deltaTime;
-                var dir = Quaternion.Euler(0, heading, 0) * new Vector3(0, 0, rot);
+                var dir = Quaternion.Euler(0, player.heading, 0) * new Vector3(0, 0, rot);
 
                 myRigidbody.AddForce(dir, ForceMode.Acceleration);
             }
@@ -323,9 +321,7 @@ public class Identimon : MonoBehaviour
         }
 
         // The 0 to 15 result indexes the 16-entry colour, name and loot tables.
-        var t = crc4 & 0x0F;
-
-        return t;
+        return crc4 & 0x0F;
     }
 
     private static int GetCryNum(byte[] hash)
@@ -639,8 +635,7 @@ public class Identimon : MonoBehaviour
 
     public void UpdateHp()
     {
-        var perc = (float)currentHp / (float)hp;
-        hpSlider.value = perc;
+        hpSlider.value = (float)currentHp / (float)hp;
     }
 
     /// <summary>

@@ -106,10 +106,8 @@ public class PlayerManager : MonoBehaviour
 
     private void UseSkill()
     {
-        var heading = Quaternion.Euler(0, this.heading, 0);
-
         // The player passes its facing rotation, where creatures pass the target position.
-        skillCooldown = gameManager.LaunchSkillAt(skillId, transform.position, heading, 15, level, myRigidbody);
+        skillCooldown = gameManager.LaunchSkillAt(skillId, transform.position, Quaternion.Euler(0, heading, 0), 15, level, myRigidbody);
     }
 
     public void AwardXp(int amount)
