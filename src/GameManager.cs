@@ -142,22 +142,22 @@ public class GameManager : MonoBehaviour
 						positionXZ.y = hitInfo.point.y + 0.5f;
 				}
 
-				Identimon giv = Instantiate (identimonPrefab, positionXZ, Quaternion.identity);
-				giv.level = level;
-				giv.typeBias = typeBias;
-				return giv;
+				Identimon identimon = Instantiate (identimonPrefab, positionXZ, Quaternion.identity);
+				identimon.level = level;
+				identimon.typeBias = typeBias;
+				return identimon;
 		}
 
 		public void DropLoot (int index, Vector3 position)
 		{
 				GameObject lootDrop = Instantiate (drops [index], position, Quaternion.identity);
 				Vector3 direction = position - player.transform.position;
-				Rigidbody myrigidbody = lootDrop.GetComponent<Rigidbody> ();
+				Rigidbody lootRigidbody = lootDrop.GetComponent<Rigidbody> ();
 
 				// VelocityChange ignores mass, so every drop moves away from the player at 2 units
 				// per second; at the player's own position the direction is zero and nothing
 				// pushes.
-				myrigidbody.AddForce (direction.normalized * 2f, ForceMode.VelocityChange);
+				lootRigidbody.AddForce (direction.normalized * 2f, ForceMode.VelocityChange);
 		}
 
 		public void UpdateDefeated (uint id)

@@ -38,8 +38,8 @@ public class GoldBarManager : MonoBehaviour
 						PlayerManager otherPlayerManager = other.gameObject.GetComponent<PlayerManager> ();
 						otherPlayerManager.goldBars++;
 
-						GameObject gPowerupParticles = Instantiate (gameManager.goldBarParticles, transform.position, Quaternion.identity);
-						Destroy (gPowerupParticles.gameObject, 2f);
+						GameObject gGoldBarParticles = Instantiate (gameManager.goldBarParticles, transform.position, Quaternion.identity);
+						Destroy (gGoldBarParticles.gameObject, 2f);
 						// Removes the whole object, unlike armour, which stays on the player.
 						Destroy (this.gameObject);
 				}

@@ -5,23 +5,23 @@ public class Heal : MonoBehaviour {
 	
 		// Use this for initialization
 		void Start () {
-				PlayerManager otherPlayerManager = skill.userRigidbody.GetComponent<PlayerManager> ();
-				Identimon otherIdentimon = skill.userRigidbody.GetComponent<Identimon> ();
+				PlayerManager userPlayerManager = skill.userRigidbody.GetComponent<PlayerManager> ();
+				Identimon userIdentimon = skill.userRigidbody.GetComponent<Identimon> ();
 
-				if (otherPlayerManager != null) {
+				if (userPlayerManager != null) {
 						// Player heals power percent of max HP, integer division; e.g. power 30
 						// and hp 200 give +60.
-						otherPlayerManager.currentHp += (skill.power * otherPlayerManager.hp) / 100;
-						if (otherPlayerManager.currentHp > otherPlayerManager.hp) {
-								otherPlayerManager.currentHp = otherPlayerManager.hp;
+						userPlayerManager.currentHp += (skill.power * userPlayerManager.hp) / 100;
+						if (userPlayerManager.currentHp > userPlayerManager.hp) {
+								userPlayerManager.currentHp = userPlayerManager.hp;
 						}
-				} else if (otherIdentimon != null) {
+				} else if (userIdentimon != null) {
 						// Identimon heal uses /150, so the same numbers give +40.
-						otherIdentimon.currentHp += (skill.power * otherIdentimon.hp) / 150;
-						if (otherIdentimon.currentHp > otherIdentimon.hp) {
-								otherIdentimon.currentHp = otherIdentimon.hp;
+						userIdentimon.currentHp += (skill.power * userIdentimon.hp) / 150;
+						if (userIdentimon.currentHp > userIdentimon.hp) {
+								userIdentimon.currentHp = userIdentimon.hp;
 						}
-						otherIdentimon.UpdateHp ();
+						userIdentimon.UpdateHp ();
 				}
 
 				Destroy (this.gameObject, 3f);

@@ -38,8 +38,8 @@ public class HealthReplenishManager : MonoBehaviour {
 								otherPlayerManager.currentHp = otherPlayerManager.hp;
 						}
 
-						GameObject gPowerupParticles = Instantiate (gameManager.hpUpParticles, transform.position, Quaternion.identity);
-						Destroy (gPowerupParticles.gameObject, 2f);
+						GameObject gHpUpParticles = Instantiate (gameManager.hpUpParticles, transform.position, Quaternion.identity);
+						Destroy (gHpUpParticles.gameObject, 2f);
 						Destroy (this.gameObject);
 				}
 		}

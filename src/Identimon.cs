@@ -209,8 +209,8 @@ public class Identimon : MonoBehaviour
             // player. Between 5 and 20 units nothing pushes, and beyond 20 units aggro drops.
             if (pDir.sqrMagnitude < 25)
             {
-                var rot = 250 * Time.deltaTime;
-                var dir = Quaternion.Euler(0, player.heading, 0) * new Vector3(0, 0, rot);
+                var thrust = 250 * Time.deltaTime;
+                var dir = Quaternion.Euler(0, player.heading, 0) * new Vector3(0, 0, thrust);
 
                 myRigidbody.AddForce(dir, ForceMode.Acceleration);
             }
@@ -398,29 +398,29 @@ public class Identimon : MonoBehaviour
 
                     // Counts filled orthogonal neighbours. The switch then tallies fewer "sides"
                     // and more "corners" as a block gains neighbours.
-                    var numExposedAdjacent = 0;
+                    var numAdjacentBlocks = 0;
 
                     if (tx > 0 && grid[tx - 1, ty])
                     {
-                        numExposedAdjacent += 1;
+                        numAdjacentBlocks += 1;
                     }
 
                     if (tx < 6 && grid[tx + 1, ty])
                     {
-                        numExposedAdjacent += 1;
+                        numAdjacentBlocks += 1;
                     }
 
                     if (ty > 0 && grid[tx, ty - 1])
                     {
-                        numExposedAdjacent += 1;
+                        numAdjacentBlocks += 1;
                     }
 
                     if (ty < 6 && grid[tx, ty + 1])
                     {
-                        numExposedAdjacent += 1;
+                        numAdjacentBlocks += 1;
                     }
 
-                    switch (numExposedAdjacent)
+                    switch (numAdjacentBlocks)
                     {
                         case 0:
                             numExposedSides += 4;
@@ -470,10 +470,10 @@ public class Identimon : MonoBehaviour
             var player = collision.gameObject.GetComponent<PlayerManager>();
 
             // Knockback and add energy
-            var opposNormal = (-collision.relativeVelocity) * 2;
+            var knockback = (-collision.relativeVelocity) * 2;
             // Vertical knockback is fixed at 3, whatever the impact angle.
-            opposNormal.y = 3;
-            player.myRigidbody.AddForce(opposNormal, ForceMode.VelocityChange);
+            knockback.y = 3;
+            player.myRigidbody.AddForce(knockback, ForceMode.VelocityChange);
             Jump();
 
             var collisionMagnitude = collision.relativeVelocity.magnitude;

@@ -59,11 +59,11 @@ public class PlayerManager : MonoBehaviour
 
         heading = heading + xAxis * turnSpeed * Time.fixedDeltaTime;
 
-        var rot = (zAxis > 0 ? zAxis * forwardSpeed : zAxis * reverseSpeed) * Time.fixedDeltaTime;
+        var thrust = (zAxis > 0 ? zAxis * forwardSpeed : zAxis * reverseSpeed) * Time.fixedDeltaTime;
 
         currentSpeed = myRigidbody.velocity.magnitude;
 
-        myRigidbody.AddForce(Quaternion.Euler(0, heading, 0) * new Vector3(0, 0, rot), ForceMode.Acceleration);
+        myRigidbody.AddForce(Quaternion.Euler(0, heading, 0) * new Vector3(0, 0, thrust), ForceMode.Acceleration);
 
         // Falling below y = -10 teleports the player to a fixed point; velocity is kept.
         if (transform.position.y < -10)
