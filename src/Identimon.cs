@@ -686,42 +686,42 @@ public class Identimon : MonoBehaviour
     /// </summary>
     private static int[] _typeLootDrops = new int[]
     {
-        0b000010, // War
-        0b000101, // Money
-        0b000011, // Peace
-        0b000100, // Thought
-        0b000011, // Sky
-        0b000100, // Demon
-        0b000010, // Lava
-        0b000101, // Ocean
-        0b000101, // Royal
-        0b000011, // Plant
-        0b000010, // Mineral
-        0b000100, // Flower
-        0b000010, // Death
-        0b000011, // Life
-        0b000100, // Time
-        0b000101, // Space
+        2, // War
+        5, // Money
+        3, // Peace
+        4, // Thought
+        3, // Sky
+        4, // Demon
+        2, // Lava
+        5, // Ocean
+        5, // Royal
+        3, // Plant
+        2, // Mineral
+        4, // Flower
+        2, // Death
+        3, // Life
+        4, // Time
+        5, // Space
     };
 
     private static int[] _altTypeLootDrops = new int[]
    {
-        0b000000, // War
-        0b000001, // Money
-        0b000000, // Peace
-        0b000001, // Thought
-        0b000000, // Sky
-        0b000000, // Demon
-        0b000000, // Lava
-        0b000001, // Ocean
-        0b000001, // Royal
-        0b000000, // Plant
-        0b000000, // Mineral
-        0b000001, // Flower
-        0b000001, // Death
-        0b000000, // Life
-        0b000001, // Time
-        0b000001, // Space
+        0, // War
+        1, // Money
+        0, // Peace
+        1, // Thought
+        0, // Sky
+        0, // Demon
+        0, // Lava
+        1, // Ocean
+        1, // Royal
+        0, // Plant
+        0, // Mineral
+        1, // Flower
+        1, // Death
+        0, // Life
+        1, // Time
+        1, // Space
    };
 
     private static string[] _initial = new string[] { "", "b", "d", "f", "g", "h", "j", "k", "l", "m", "n", "p", "r", "s", "t", "v", "w", "y", "z", "ch", "sh", "th", "br", "dr", "fr", "gr", "kr", "pr", "tr", "wr", "bl", "fl", "kl", "pl", "sl", "sm", "sn", "sch", "schr" };
